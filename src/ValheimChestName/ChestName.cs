@@ -31,7 +31,7 @@ namespace ValheimChestName
 
         private void OnDestroy()
         {
-            harmony.UnpatchSelf();
+            harmony.UnpatchAll(harmony.Id);
         }
 
         [HarmonyPatch(typeof(Container), nameof(Container.GetHoverText))]
@@ -68,12 +68,12 @@ namespace ValheimChestName
         [HarmonyPatch(typeof(Container), nameof(Container.Interact))]
         class ContainerInteractPatch
         {
-            public static void Prefix(ref bool alt, ref Container __instance, ref bool __runOriginal, ref bool __result)
+            public static bool Prefix(ref bool alt, ref Container __instance, ref bool __result)
             {
                 //Ignore if we didn't press alt
-                if (!alt) return;
+                if (!alt) return true;
                 //If a player is not carrying a hammer, do nothing
-                if (!GetPlayerHasToolOnBelt()) return;
+                if (!GetPlayerHasToolOnBelt()) return true;
 
                 //Request input
                 logger.LogMessage("Requesting rename");
@@ -84,7 +84,7 @@ namespace ValheimChestName
                 __result = true;
                 // Skipping the original with a true result keeps the chest from opening on the
                 // rename keypress.
-                __runOriginal = false;
+                return false;
             }
         }
 
