@@ -6,7 +6,8 @@ using Xunit;
 
 public class ChestNameTests : IDisposable
 {
-    private const string Stock = "Chest\n[<color=yellow><b>E</b></color>] Open";
+    private const string Open = "\n[<color=yellow><b>E</b></color>] Open";
+    private const string Stock = "Chest" + Open;
     private const string Hint = "\n[<color=yellow><b>Shift + E</b></color>] Rename";
     private readonly ChestName plugin = new GameObject().AddComponent<ChestName>();
     private readonly Player player = new GameObject().AddComponent<Player>();
@@ -60,7 +61,7 @@ public class ChestNameTests : IDisposable
     public void LoadAndUnload()
     {
         Container chest = Chest("Ore");
-        Assert.Equal("Ore\n[<color=yellow><b>E</b></color>] Open", chest.GetHoverText());
+        Assert.Equal("Ore" + Open, chest.GetHoverText());
         UnityEngine.Object.Destroy(plugin);
         Assert.Equal(Stock, chest.GetHoverText());
     }
@@ -69,7 +70,7 @@ public class ChestNameTests : IDisposable
     public void HoverShowsNameAndHint()
     {
         StowTool();
-        Assert.Equal("Ore\n[<color=yellow><b>E</b></color>] Open" + Hint, Chest("Ore").GetHoverText());
+        Assert.Equal("Ore" + Open + Hint, Chest("Ore").GetHoverText());
     }
 
     [Fact]
@@ -79,7 +80,7 @@ public class ChestNameTests : IDisposable
         StowTool();
         Assert.True(Rename(chest, "My tools"));
         Assert.DoesNotContain("Opened", output.ToString());
-        Assert.Equal("My tools\n[<color=yellow><b>E</b></color>] Open" + Hint, chest.GetHoverText());
+        Assert.Equal("My tools" + Open + Hint, chest.GetHoverText());
     }
 
     [Fact]
@@ -89,7 +90,7 @@ public class ChestNameTests : IDisposable
         Container chest = Chest();
         Equip(ItemDrop.ItemData.ItemType.OneHandedWeapon);
         Assert.True(Rename(chest, "Axes"));
-        Assert.Equal("Axes\n[<color=yellow><b>E</b></color>] Open" + Hint, chest.GetHoverText());
+        Assert.Equal("Axes" + Open + Hint, chest.GetHoverText());
     }
 
     [Fact]
