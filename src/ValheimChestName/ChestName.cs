@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using BepInEx;
 using BepInEx.Configuration;
 using BepInEx.Logging;
@@ -16,7 +17,7 @@ namespace ValheimChestName
     {
         public static ManualLogSource logger;
         public static ConfigEntry<bool> needHammer;
-        public static Dictionary<Container, ContainerTextReceiver> textRecievers = new Dictionary<Container, ContainerTextReceiver>();
+        public static ConditionalWeakTable<Container, ContainerTextReceiver> textRecievers = new ConditionalWeakTable<Container, ContainerTextReceiver>();
         public static bool playerHasToolOnBelt = false;
         private const int MaxNameLength = 32;
         private readonly Harmony harmony = new Harmony("CydaTor.ChestName");
@@ -74,6 +75,8 @@ namespace ValheimChestName
                 if (!alt) return true;
                 //If a player is not carrying a hammer, do nothing
                 if (!GetPlayerHasToolOnBelt()) return true;
+                //Leave chests inside a ward the player cannot access to the original's own check
+                if (!PrivateArea.CheckAccess(__instance.transform.position, 0f, false, false)) return true;
 
                 //Request input
                 logger.LogMessage("Requesting rename");

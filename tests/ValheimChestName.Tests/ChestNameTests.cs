@@ -40,6 +40,13 @@ public class ChestNameTests : IDisposable
         return chest;
     }
 
+    private static void Ward(float x)
+    {
+        GameObject ward = new GameObject();
+        ward.transform.position = new Vector3(x, 0, 0);
+        ward.AddComponent<PrivateArea>().m_radius = 32;
+    }
+
     private void Equip(ItemDrop.ItemData.ItemType type)
     {
         player.EquipItem(new ItemDrop.ItemData { m_shared = { m_itemType = type } });
@@ -81,6 +88,10 @@ public class ChestNameTests : IDisposable
         Assert.True(Rename(chest, "My tools"));
         Assert.DoesNotContain("Opened", output.ToString());
         Assert.Equal("My tools" + Open + Hint, chest.GetHoverText());
+        Container warded = Chest(x: 2000);
+        Ward(2000);
+        Rename(warded, "Mine");
+        Assert.Equal("", ChestName.GetTextReceiver(warded).GetText());
     }
 
     [Fact]
@@ -99,11 +110,8 @@ public class ChestNameTests : IDisposable
         StowTool();
         Assert.Equal(Stock + Hint, Chest(" ").GetHoverText());
         Assert.Equal(Stock, Chest("Ore", piece: false).GetHoverText());
-        Container warded = Chest("Ore", x: 1000);
-        GameObject ward = new GameObject();
-        ward.transform.position = new Vector3(1000, 0, 0);
-        ward.AddComponent<PrivateArea>().m_radius = 32;
-        Assert.Equal(Stock, warded.GetHoverText());
+        Ward(1000);
+        Assert.Equal(Stock, Chest("Ore", x: 1000).GetHoverText());
     }
 
     [Fact]
