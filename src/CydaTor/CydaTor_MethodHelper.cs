@@ -1,7 +1,5 @@
 using System;
 using System.Reflection;
-using System.Linq.Expressions;
-using System.Runtime.CompilerServices;
 
 namespace CydaTor
 {
