@@ -48,8 +48,7 @@ namespace ValheimChestName
                     return;
 
                 bool hasToolOnBelt = GetPlayerHasToolOnBelt();
-                var receiver = GetTextReceiver(__instance);
-                string text = receiver.GetText();
+                string text = GetTextReceiver(__instance).GetText();
 
                 // A blank name leaves the stock text, so clearing the name restores the localized
                 // default.
@@ -138,19 +137,18 @@ namespace ValheimChestName
                 // An invalid net view has no ZDO to send through, so the rename is dropped.
                 if (!netView.IsValid()) return;
                 logger.LogMessage("Invoking SetName");
-                netView.InvokeRPC("SetName", new object[] { text });
+                netView.InvokeRPC("SetName", text);
             }
 
             public void RPC_SetName(long sender, string text)
             {
-                logger.LogMessage($"RPC SetName");
+                logger.LogMessage("RPC SetName");
                 // Only the owner writes the ZDO; the change then syncs to other players.
                 if (!netView.IsValid() || !netView.IsOwner()) return;
                 // Names over MaxNameLength are rejected; null passes this check.
                 if (text != null && text.Length > MaxNameLength) return;
                 logger.LogMessage("Setting name");
                 netView.GetZDO().Set("ChestName", text);
-                return;
             }
         }
 
